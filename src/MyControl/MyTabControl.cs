@@ -1,0 +1,9 @@
+namespace MyControl
+{
+    /// <summary>
+    /// The options dialog's page holder; the dialog sets its look.
+    /// </summary>
+    public class MyTabControl : System.Windows.Forms.TabControl
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace MySystem
+{
+    public static class MyApp
+    {
+        /// <summary>
+        /// When the executable was built: the time its file was written.
+        /// </summary>
+        public static DateTime GetBuildDateTime1()
+        {
+            return File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location);
+        }
+    }
+}
