@@ -156,13 +156,13 @@ namespace VirtualScannerLink
         }
         private void ResetAboutLink()
         {
-            linkLabelAbout.Enabled = false;
-            linkLabelAbout.Visible = false;
+            linkLabelAbout.Enabled = true;
+            linkLabelAbout.Visible = true;
         }
         private void FormSetting_Load(object sender, System.EventArgs e)
         {
-            // When IsFrenceVersion() is false, both side links are hidden and About takes the
-            // factory-defaults position.
+            // When IsFrenceVersion() is false, the factory-defaults link is hidden and About takes
+            // its position.
             if (!Form1.IsFrenceVersion())
             {
                 linkLabelFactoryDefaults.Visible = false;
@@ -820,8 +820,8 @@ namespace VirtualScannerLink
                 string configFile = MySettingXml.GetConfigFile();
                 // A failure in any step here is swallowed, so the completion message appears only
                 // when every step succeeded. The parent is reset before UpdateInfo so the dialog
-                // reloads the restored values, and the language list is rebuilt to select the
-                // restored locale.
+                // reloads the restored values and shows them, and the language list is rebuilt to
+                // select the restored locale.
                 try
                 {
                     if (File.Exists(configFile))
@@ -830,6 +830,7 @@ namespace VirtualScannerLink
                     }
                     m_Parent.Reset();
                     UpdateInfo();
+                    InitializeSettings();
                     ArrangeLanguageSelection();
                     MessageBox.Show(MyMessage.ReadMessage("M011", "Factory reset completed."), this.linkLabelFactoryDefaults.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
