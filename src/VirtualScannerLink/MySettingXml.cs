@@ -84,14 +84,22 @@ namespace VirtualScannerLink
         }
 
         /// <summary>
-        /// Opens settings.xml with the system's editor for the file type; the path is handed on
-        /// with this system's separator.
+        /// Opens settings.xml with the system's editor for the file type. Mono's shell execute
+        /// starts no opener for a file that is not executable, so on Unix the system's opener,
+        /// xdg-open, is started with the path in this system's form.
         /// </summary>
         public static void OpenConfigFile()
         {
             try
             {
-                Process.Start(GetConfigFile().Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                {
+                    Process.Start("xdg-open", "\"" + GetConfigFile().Replace('\\', '/') + "\"");
+                }
+                else
+                {
+                    Process.Start(GetConfigFile());
+                }
             }
             catch
             {
