@@ -161,7 +161,6 @@ namespace VirtualScannerLink
             m_ReLinkMonitor.AutoReLinkTime = (uint)m_AutoReLinkTime;
             string errMessage;
             m_ReLinkMonitor.Start(out errMessage);
-            ShowStatus("M005", "Waiting for the linked scanner: {0}");
         }
 
         private void StopReLinkMonitor()
@@ -181,11 +180,15 @@ namespace VirtualScannerLink
             {
                 labelStatus.Text = errMessage;
             }
-            if (!string.IsNullOrEmpty(m_Setting.connectedScanner))
+            UpdateReLinkMonitor();
+            if (m_ReLinkMonitor != null)
+            {
+                ShowStatus("M005", "Waiting for the linked scanner: {0}");
+            }
+            else if (!string.IsNullOrEmpty(m_Setting.connectedScanner))
             {
                 ShowStatus("M004", "Linked: {0}");
             }
-            UpdateReLinkMonitor();
         }
 
         private void Form1_FormClosed(object sender, FormClosedEventArgs e)
