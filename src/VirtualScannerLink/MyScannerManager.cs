@@ -172,7 +172,8 @@ namespace VirtualScannerLink
 
             Process p1 = new Process();
             p1.StartInfo.FileName = appFullPathName;
-            p1.StartInfo.Arguments = string.Format("{0} {1}", deviceParam, eventParam);
+            // Quoted, so that the backslash in the device argument reaches the program as it is.
+            p1.StartInfo.Arguments = string.Format("\"{0}\" \"{1}\"", deviceParam, eventParam);
             p1.StartInfo.UseShellExecute = false;
             try
             {
