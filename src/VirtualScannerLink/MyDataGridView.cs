@@ -46,6 +46,11 @@ namespace VirtualScannerLink
                 DataGridViewRow newRow = new DataGridViewRow();
                 for (int i = 0; i < originalDataGridView.Rows.Count; i++)
                 {
+                    // The original's new-row line holds no data.
+                    if (originalDataGridView.Rows[i].IsNewRow)
+                    {
+                        continue;
+                    }
                     // Clone copies the row's layout but not its cell values, so values are
                     // assigned cell by cell below.
                     newRow = (DataGridViewRow)originalDataGridView.Rows[i].Clone();
