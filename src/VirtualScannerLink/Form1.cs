@@ -269,6 +269,8 @@ namespace VirtualScannerLink
         {
             if (m.Msg == VirtualScannerLinkMessage.WM_DEVICE_MESSAGE && m.WParam.ToInt32() == VirtualScannerLinkMessage.DEVICE_MESSAGE_READY)
             {
+                // The monitor switched to the saved locale to find this window; this window keeps its own.
+                MyMessage.SetLocaleId(m_LocaleId);
                 m_LinkedScannerSeen = true;
                 UpdateReLinkMonitor();
                 ShowStatus("M004", "Linked: {0}");

@@ -65,10 +65,10 @@ namespace VirtualScannerLink.Tests
 
             Sandbox.SaveSettings((ref MySettingStruct s) => { s.timeout = 1; s.ipList = new List<string> { "127.0.0.1", "127.0.0.2" }; s.connectedScanner = LinkedScanner; s.autoReLinkTime = 10; });
             File.Delete("VSLReconnectLog.txt");
-            main = Ui.ShowMainWindow();
+            main = Ui.ShowMainWindow("1028");
             Label status = Ui.Get<Label>(main, "labelStatus");
             Assert.NotNull(Ui.Get<ReLinkMonitor>(main, "m_ReLinkMonitor"));
-            Assert.Equal("Waiting for the linked scanner: SI-1000 (SIM0001)", status.Text);
+            Assert.Equal("正在等待已連結的掃描器：SI-1000 (SIM0001)", status.Text);
             using (new StandInScanner("127.0.0.2", "SI-2000", "SIM0002", "0x0638", "0x2BB1"))
             {
                 Assert.True(Ui.WaitFor(() => File.Exists("VSLReconnectLog.txt") && File.ReadAllText("VSLReconnectLog.txt").Contains("sn: SIM0001 doesn't exist."), 20));
@@ -77,7 +77,7 @@ namespace VirtualScannerLink.Tests
                     Assert.True(Ui.WaitFor(() => Ui.Get<ReLinkMonitor>(main, "m_ReLinkMonitor") == null, 20));
                 }
             }
-            Assert.Equal("Linked: SI-1000 (SIM0001)", status.Text);
+            Assert.Equal("已連結：SI-1000 (SIM0001)", status.Text);
             Assert.Contains("sn: SIM0001 exists.", File.ReadAllText("VSLReconnectLog.txt"));
         }
 
