@@ -114,6 +114,7 @@ namespace VirtualScannerLink.Tests
         {
             Ui.ShowMainWindow();
             StandInScanner.SendHostMessage(ErrorHostMessage.ERR_SCANNER_BUTTON_SHORT_PRESSED, "127.0.0.1", "TST0001", "func=1");
+            WaitForButtonManager(1); // each start appends on its own, so the order is kept by waiting
             StandInScanner.SendHostMessage(ErrorHostMessage.ERR_SCANNER_BUTTON_LONG_PRESSED, "127.0.0.1", "TST0001", "func=3&sn=TST0001");
             Assert.Equal(new[]
             {
