@@ -1,7 +1,8 @@
 #!/bin/sh
 # Starts Virtual Scanner Link under Xvfb with its stand-ins: the scanner driver's registry entries
 # (install-driver.sh), model.ini, two stand-in scanners answering on 127.0.0.1 and 127.0.0.2, and
-# settings.xml searching those two addresses only. Arguments go to the program (-lang=1028).
+# a settings.xml searching those two addresses when there is none yet. Arguments go to the
+# program (-lang=1028).
 set -e
 cd "$(dirname "$0")/.."
 dotnet build stubs/StandInScanner/StandInScanner.csproj -nologo -v q
@@ -14,8 +15,7 @@ cp stubs/model.ini $app/
 
 settings="/usr/share/VSL/$(id -un)/settings.xml"
 mkdir -p "$(dirname "$settings")"
-[ -f "$settings" ] || printf '<VirtualScannerLink>\n</VirtualScannerLink>\n' > "$settings"
-sed -i -e '/<ipList/d' -e 's|<VirtualScannerLink>|&\n  <ipList>127.0.0.1;127.0.0.2</ipList>|' "$settings"
+[ -f "$settings" ] || printf '<VirtualScannerLink>\n  <ipList>127.0.0.1;127.0.0.2</ipList>\n</VirtualScannerLink>\n' > "$settings"
 
 mono $standin answer 127.0.0.1 SI-1000 SIM0001 0x0638 0x2BB1 &
 first=$!
