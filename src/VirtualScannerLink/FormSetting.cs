@@ -261,8 +261,8 @@ namespace VirtualScannerLink
         /// <summary>
         /// Tries about.jpg, about.png and about.bmp in the executable's folder, in that order. The
         /// first file that exists and decodes ends the search, and a file that fails to load moves
-        /// on to the next. True is returned only for an image within 456 x 116, the picture box's
-        /// size.
+        /// on to the next. An image larger than 456 x 116, the picture box's size, is shrunk to
+        /// it. True is returned when an image is shown.
         /// </summary>
         private bool LoadAboutImage()
         {
@@ -279,8 +279,9 @@ namespace VirtualScannerLink
                         if (bitmap.Width > 456 || bitmap.Height > 116)
                         {
                             // resize
-                            bitmap = (Bitmap)bitmap.GetThumbnailImage(this.pictureBox1.Image.Width, this.pictureBox1.Image.Height, null, IntPtr.Zero);
+                            bitmap = (Bitmap)bitmap.GetThumbnailImage(this.pictureBox1.Width, this.pictureBox1.Height, null, IntPtr.Zero);
                             pictureBox1.Image = bitmap;
+                            isLoadImage = true;
                         }
                         else
                         {
@@ -396,10 +397,11 @@ namespace VirtualScannerLink
                 textBoxWaitTime.Text = MIN_WAIT_TIME.ToString();
                 textBoxWaitTime.Update();
             }
-            int nWaitTime = Int32.Parse(textBoxWaitTime.Text);
-            // The range is inclusive, 5..30. On rejection the caret moves to the end of the text
-            // and nothing is saved.
-            if (nWaitTime < MIN_WAIT_TIME || nWaitTime > MAX_WAIT_TIME)
+            int nWaitTime;
+            // Text that is no number, pasted for example, or a value outside the inclusive range
+            // 5..30 is rejected. On rejection the caret moves to the end of the text and nothing is
+            // saved.
+            if (!Int32.TryParse(textBoxWaitTime.Text, out nWaitTime) || nWaitTime < MIN_WAIT_TIME || nWaitTime > MAX_WAIT_TIME)
             {
                 MessageBox.Show(MyMessage.ReadErrorMsg("E015", "Unsuitable searching time."), "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 textBoxWaitTime.Focus();
@@ -442,8 +444,8 @@ namespace VirtualScannerLink
             // rejection here or at the host/name check below returns with those kept while the
             // dialog stays open. An empty box was turned into 60 above, and the value must lie in
             // 10..300.
-            Int64 nReLinkTime = Int32.Parse(textBoxAutoReLinkTime.Text);
-            if (nReLinkTime < MIN_RELINK_TIME || nReLinkTime > MAX_RELINK_TIME)
+            Int64 nReLinkTime;
+            if (!Int64.TryParse(textBoxAutoReLinkTime.Text, out nReLinkTime) || nReLinkTime < MIN_RELINK_TIME || nReLinkTime > MAX_RELINK_TIME)
             {
                 MessageBox.Show(MyMessage.ReadErrorMsg("E024", "Unsuitable time period."), "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 textBoxAutoReLinkTime.Focus();
@@ -451,7 +453,8 @@ namespace VirtualScannerLink
                 return;
             }
             // Saved as on only when the box is both enabled and checked.
-            m_Parent.m_AutoReLink = (checkBoxAutoReLink.Enabled && checkBoxAutoReLink.Checked) ? true : false;
+            m_AutoReLink = (checkBoxAutoReLink.Enabled && checkBoxAutoReLink.Checked) ? true : false;
+            m_Parent.m_AutoReLink = m_AutoReLink;
             m_ReLinkTimePeriod = (Int32)nReLinkTime;
             m_Parent.m_AutoReLinkTime = m_ReLinkTimePeriod;
             m_AllowSwitchScanner = checkBoxAllowSwitchScanner.Checked;
@@ -647,6 +650,7 @@ namespace VirtualScannerLink
                         dataGridView1.Rows[index].Cells["dataGridViewColumnIP"].Value = strTemp;
                     }
                 }
+                dataGridView1.ResumeLayout();
                 dataGridView1.Invalidate();
                 dataGridView1.Update();
                 if (dataGridView1.Rows.Count > 0)
@@ -660,6 +664,7 @@ namespace VirtualScannerLink
                 dataGridView1.SuspendLayout();
                 dataGridView1.Rows.Clear();
                 MyDataGridView.PreventRedX(dataGridView1);
+                dataGridView1.ResumeLayout();
                 dataGridView1.Invalidate();
                 dataGridView1.Update();
             }
@@ -719,7 +724,7 @@ namespace VirtualScannerLink
             }
             dataGridView1.Rows[nSelectRow].Selected = true;
             dataGridView1.Sort(dataGridView1.Columns["dataGridViewColumnIP"], ListSortDirection.Ascending);
-            dataGridView1.PerformLayout();
+            dataGridView1.ResumeLayout();
             dataGridView1.Invalidate();
             dataGridView1.Update();
             // Sorting moves rows, so the selected row's index is read again before scrolling to
@@ -743,7 +748,7 @@ namespace VirtualScannerLink
             {
                 dataGridView1.Rows[nSelectRow].Selected = true;
             }
-            dataGridView1.PerformLayout();
+            dataGridView1.ResumeLayout();
             dataGridView1.Invalidate();
             dataGridView1.Update();
             if (dataGridView1.Rows.Count > 0 && nSelectRow >= 0)
@@ -808,18 +813,20 @@ namespace VirtualScannerLink
             }
 
             MyMessage.SetLocaleId(m_LocaleId);
-            FormPassword form = new FormPassword();
-            form.Icon = Icon;
-            form.Text = linkLabelFactoryDefaults.Text;
-            if (form.ShowDialog() != DialogResult.OK)
+            using (FormPassword form = new FormPassword())
             {
-                return;
-            } 
+                form.Icon = Icon;
+                form.Text = linkLabelFactoryDefaults.Text;
+                if (form.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
+            }
             if (MessageBox.Show(MyMessage.ReadMessage("M010", "Please note this will clear your existing settings and return to the factory default settings."), this.linkLabelFactoryDefaults.Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK)
             {
                 string configFile = MySettingXml.GetConfigFile();
-                // A failure in any step here is swallowed, so the completion message appears only
-                // when every step succeeded. The parent is reset before UpdateInfo so the dialog
+                // A failure in any step here is shown instead of the completion message, which
+                // appears only when every step succeeded. The parent is reset before UpdateInfo so the dialog
                 // reloads the restored values and shows them, and the language list is rebuilt to
                 // select the restored locale.
                 try
@@ -834,7 +841,10 @@ namespace VirtualScannerLink
                     ArrangeLanguageSelection();
                     MessageBox.Show(MyMessage.ReadMessage("M011", "Factory reset completed."), this.linkLabelFactoryDefaults.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, this.linkLabelFactoryDefaults.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
             }
         }
 

@@ -76,6 +76,8 @@ namespace VirtualScannerLink.Tests
             {
                 Ui.Type(setting, "textBoxWaitTime", "31");
                 Ui.Click(setting, "buttonOK");
+                Ui.Type(setting, "textBoxWaitTime", "5a");
+                Ui.Click(setting, "buttonOK");
                 Ui.Type(setting, "textBoxWaitTime", "30");
                 Ui.Type(setting, "textBoxIP", "300.1.1.1");
                 Ui.Click(setting, "buttonIPAdd");
@@ -85,6 +87,8 @@ namespace VirtualScannerLink.Tests
                 Ui.Click(setting, "buttonIPAdd");
                 Ui.Click(setting, "buttonIPDel");
                 Ui.Type(setting, "textBoxAutoReLinkTime", "9");
+                Ui.Click(setting, "buttonOK");
+                Ui.Type(setting, "textBoxAutoReLinkTime", "6x");
                 Ui.Click(setting, "buttonOK");
                 Ui.Type(setting, "textBoxAutoReLinkTime", "300");
                 Ui.Get<CheckBox>(setting, "checkBoxHostName").Checked = false;
@@ -99,7 +103,7 @@ namespace VirtualScannerLink.Tests
             {
                 Ui.Click(main, "buttonSetting");
             }
-            Assert.Equal(new[] { "Unsuitable searching time.", "Invalid IP address.", "Unsuitable time period.", "The host or the name should be selected." }, dialogs.Messages);
+            Assert.Equal(new[] { "Unsuitable searching time.", "Unsuitable searching time.", "Invalid IP address.", "Unsuitable time period.", "Unsuitable time period.", "The host or the name should be selected." }, dialogs.Messages);
 
             MySettingStruct saved = Sandbox.ReadSettings();
             Assert.Equal(30, saved.timeout);
