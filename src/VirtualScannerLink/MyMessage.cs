@@ -60,9 +60,11 @@ namespace VirtualScannerLink
                 m_CurrentLocaleId = localeId;
                 return;
             }
-            // The id is written straight into the XPath unquoted, so it has to be numeric to match
-            // an attribute such as id=1048.
-            if (xmlDoc.SelectSingleNode("/VirtualScanner/LocaleId[@id=" + localeId + "]") == null)
+            // The id is written straight into the XPath unquoted, so only digits, such as 1048, are
+            // looked up; any other text falls back to the default like an unknown id.
+            int lcid;
+            if (!Int32.TryParse(localeId, System.Globalization.NumberStyles.None, null, out lcid)
+                || xmlDoc.SelectSingleNode("/VirtualScanner/LocaleId[@id=" + localeId + "]") == null)
             {
                 //set to default value if the localeId cannot be found.
                 m_CurrentLocaleId = m_Default_LocaleId;
