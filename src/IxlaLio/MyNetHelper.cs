@@ -290,11 +290,10 @@ namespace IxlaLio {
             ip = "";
             Boolean ret = true;
             try {
-                IPAddress[] arrayIP = Dns.GetHostAddresses(host);
+                // Only IPv4 results are kept, so a host with no IPv4 address gives false.
+                IPAddress[] arrayIP = Array.FindAll(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork);
                 if (arrayIP != null && arrayIP.Length !=0) {
                     byte [] arrayByte  = arrayIP[0].GetAddressBytes();
-                    // Formats only the first four bytes, so an IPv6 first result gives a wrong
-                    // dotted string rather than failing.
                     ip = string.Format("{0}.{1}.{2}.{3}", arrayByte[0], arrayByte[1], arrayByte[2], arrayByte[3]);
                     ret = true;
                 }else {
@@ -375,9 +374,7 @@ namespace IxlaLio {
 
             //check if ip address is available
             IPAddress[] addrs = GetAllUnicastAddresses();
-            // An empty but non-null array does not return here; the result then depends only on
-            // the interface scan below.
-            if (addrs == null) {
+            if (addrs == null || addrs.Length == 0) {
                 return -2;
             }
 
@@ -409,14 +406,14 @@ namespace IxlaLio {
                     if (n.OperationalStatus == OperationalStatus.Up)
                     {
                         IPInterfaceProperties ipp = n.GetIPProperties();                        
-                        // Stops at the first gateway that answers; message holds the failure text
-                        // of the last gateway tried when none answer, or "" when there are no
-                        // gateways.
+                        // Stops at the first gateway that answers, on any interface; message holds
+                        // the failure text of the last gateway tried when none answer, or "" when
+                        // there are no gateways.
                         if(ipp.GatewayAddresses.Count >0){
                             foreach(var g in ipp.GatewayAddresses){
                                 isOK = PingAddress(g.Address, out message);
                                 if(isOK){
-                                    break;
+                                    return true;
                                 }
                             }
                             
@@ -453,6 +450,7 @@ namespace IxlaLio {
                 Int32 timeout = 1000;
 
                 PingReply reply = pingSender.Send(address, timeout, buffer, po);
+                pingSender.Dispose();
                 if (reply.Status == IPStatus.Success) {
                     isOK = true;
                 }
@@ -480,9 +478,8 @@ namespace IxlaLio {
                 int randomNumber = new Random().Next(0, 10000);
                 string paramName = "Vsl"+seq;
                 string paramVal = "q="+seq+randomNumber.ToString();
-                // The path already starts with "/", so the URL gets a double slash, e.g.
-                // "host//getxmlcapability.xml"; ip must include the scheme.
-                string url = string.Format("{0}/{1}", ip.TrimEnd(new[] {'/'}), "/getxmlcapability.xml");
+                // ip must include the scheme, e.g. "http://host" gives "http://host/getxmlcapability.xml".
+                string url = string.Format("{0}/{1}", ip.TrimEnd(new[] {'/'}), "getxmlcapability.xml");
 
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
                 request.Headers.Add(paramName,paramVal);
@@ -502,6 +499,7 @@ namespace IxlaLio {
                  HttpStatusCode status = HttpStatusCode.OK;
                  if(webEx.Status ==  WebExceptionStatus.ProtocolError){
                     status = ((HttpWebResponse)webEx.Response).StatusCode;
+                    webEx.Response.Close();
                  }               
                  // A 404 still proves the HTTP server answered, so it counts as present. Other
                  // failures, including timeouts after 5000 ms, give false with the message.

@@ -129,7 +129,9 @@ namespace VirtualScannerLink.Tests
             Assert.True(MyNetHelper.GetAddress("127.0.0.5", out ip));
             Assert.Equal("127.0.0.5", ip);
             Assert.True(MyNetHelper.GetAddress("localhost", out ip));
-            Assert.Equal(Dns.GetHostAddresses("localhost")[0].AddressFamily == AddressFamily.InterNetwork ? "127.0.0.1" : "0.0.0.0", ip);
+            Assert.Equal("127.0.0.1", ip);
+            Assert.False(MyNetHelper.GetAddress("::1", out ip));
+            Assert.Equal("", ip);
         }
 
         [Fact]
@@ -171,7 +173,7 @@ namespace VirtualScannerLink.Tests
             Assert.True(MyNetHelper.MiBoxExists(url + "/", out message));
             thread.Join();
             server.Close();
-            Assert.Equal(new[] { "HEAD //getxmlcapability.xml", "HEAD //getxmlcapability.xml" }, requested);
+            Assert.Equal(new[] { "HEAD /getxmlcapability.xml", "HEAD /getxmlcapability.xml" }, requested);
             Assert.False(MyNetHelper.MiBoxExists(url, out message));
             Assert.NotEqual("", message);
         }
