@@ -123,6 +123,11 @@ namespace MyDevice{
             }
             catch{
             }
+            finally {
+                if (regkey != null) {
+                    regkey.Close();
+                }
+            }
             if (retInfo != null) {
                 // The serial number lookup runs outside the try, so a failure there is not
                 // swallowed by the empty catch above.
@@ -173,6 +178,7 @@ namespace MyDevice{
             catch(Exception exc){
                 string str = exc.Message;
             }
+            regkey.Close();
             if (arylst == null) {
                 return "";
             }
@@ -189,6 +195,7 @@ namespace MyDevice{
                     RegistryKey key2 = Registry.LocalMachine.OpenSubKey(keyFullUsb + sn,
                     RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ExecuteKey);
                     string driverValue = (string)key2.GetValue("Driver");
+                    key2.Close();
 
                     //driverValue value format is <guid key>\\<key number>
                     if (string.Compare(driverID, driverValue, true) == 0)
@@ -266,6 +273,7 @@ namespace MyDevice{
                 stiKey = driverV.ToUpper().Replace(StiDeviceKey + "\\", "");//keep only the key number
             
             }catch{}
+            regkey.Close();
             return stiKey;
         }
 
@@ -302,6 +310,10 @@ namespace MyDevice{
                 string str = exc.Message;
                 return retKey;
             }
+            finally
+            {
+                regkeyBase.Close();
+            }
             if (sub_keys == null)
             {
                 return retKey;
@@ -310,9 +322,10 @@ namespace MyDevice{
             foreach (string keyStr in sub_keys)
             {
                 //sti registry
+                RegistryKey regkey = null;
                 try
                 {
-                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(StiDeviceRegistry + "\\" + keyStr,
+                    regkey = Registry.LocalMachine.OpenSubKey(StiDeviceRegistry + "\\" + keyStr,
                     RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ExecuteKey);
 
                     //only check sti devices whose activation state matches activatedFlag
@@ -372,6 +385,13 @@ namespace MyDevice{
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    if (regkey != null)
+                    {
+                        regkey.Close();
+                    }
                 }
             }
             return retKey;

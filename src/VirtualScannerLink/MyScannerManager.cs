@@ -185,7 +185,7 @@ namespace VirtualScannerLink
             }
             finally
             {
-
+                p1.Dispose();
             }
         }
     }

@@ -478,10 +478,15 @@ namespace VirtualScannerLink
             }
             finally
             {
-                // due to the ReLinkTime is dynamic.
+                // due to the ReLinkTime is dynamic. After a Stop() during the pass the timer stays
+                // stopped.
                 m_ActionInterval = GetAutoReLinkTimerSeconds(m_AutoReLinkTime);
-                m_Timer.Interval = m_ActionInterval;
-                m_Timer.Enabled = true;
+                Timer timer = m_Timer;
+                if (timer != null && !m_BackgroundWorker.CancellationPending)
+                {
+                    timer.Interval = m_ActionInterval;
+                    timer.Enabled = true;
+                }
             }
         }
 
