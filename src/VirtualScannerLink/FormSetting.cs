@@ -826,9 +826,9 @@ namespace VirtualScannerLink
             {
                 string configFile = MySettingXml.GetConfigFile();
                 // A failure in any step here is shown instead of the completion message, which
-                // appears only when every step succeeded. The parent is reset before UpdateInfo so the dialog
-                // reloads the restored values and shows them, and the language list is rebuilt to
-                // select the restored locale.
+                // appears only when every step succeeded. The parent is reset before UpdateInfo so
+                // the dialog reloads the restored values and shows them, and the language list is
+                // rebuilt to select the restored locale.
                 try
                 {
                     if (File.Exists(configFile))
