@@ -54,7 +54,7 @@ namespace VirtualScannerLink
 
             // upgrade from 1.0
             // 1 ~ 5 means minutes 
-            if (value >= (1) && value <= (5))
+            if (value >= 1 && value <= 5)
             {
                 // Values 1 to 5 are read as minutes, so 3 becomes 3 * 60 = 180 seconds; 0 and
                 // values from 6 to 9 or above 300 fall back to 60.
@@ -66,13 +66,13 @@ namespace VirtualScannerLink
         }
 
         /* Convert to milliseconds */
-        private uint GetAutoReLinkTimerSeconds()
+        private uint GetAutoReLinkTimerMilliseconds()
         {
-            return GetAutoReLinkTimerSeconds(m_AutoReLinkTime);
+            return GetAutoReLinkTimerMilliseconds(m_AutoReLinkTime);
         }
 
         /* Convert to milliseconds */
-        private uint GetAutoReLinkTimerSeconds(uint autoReLinkTime)
+        private uint GetAutoReLinkTimerMilliseconds(uint autoReLinkTime)
         {
             // Seconds to milliseconds, for example 60 becomes 60000; uint arithmetic wraps only
             // above about 4.29 million seconds.
@@ -110,7 +110,7 @@ namespace VirtualScannerLink
             // A negative int becomes a very large uint here.
             m_AutoReLinkTime = (uint)autoReLinkTime;
 
-            m_ActionInterval = GetAutoReLinkTimerSeconds(m_AutoReLinkTime);
+            m_ActionInterval = GetAutoReLinkTimerMilliseconds(m_AutoReLinkTime);
 
             m_BackgroundWorker = new BackgroundWorker();
             m_BackgroundWorker.DoWork += new DoWorkEventHandler(BackgroundAction);
@@ -186,7 +186,7 @@ namespace VirtualScannerLink
 
                 // Due to AutoReLinkTime is dynamic
                 // Therefore need to update the timer interval at here
-                m_ActionInterval = GetAutoReLinkTimerSeconds(m_AutoReLinkTime);
+                m_ActionInterval = GetAutoReLinkTimerMilliseconds(m_AutoReLinkTime);
                 m_Timer.Interval = m_ActionInterval;
                 m_Timer.Enabled = true;
 
@@ -243,14 +243,13 @@ namespace VirtualScannerLink
 
         private void SearchDevices()
         {
-            List<string> ipList = m_IPList;
             // WAITTIME is static, so it changes the wait for every MyBroadcastSender in the
             // process.
             MyBroadcastSender.WAITTIME = m_WaitTime;
 
             LogMessage("SearchDevices()...");
 
-            MyBroadcastSender broadcastSender = new MyBroadcastSender(ipList, 5549);
+            MyBroadcastSender broadcastSender = new MyBroadcastSender(m_IPList, 5549);
             m_DiscoveredDeviceList = broadcastSender.Broadcast(true/*bAppendLog*/, m_LogFilename);
 
             // Log discovered devices.
@@ -323,9 +322,9 @@ namespace VirtualScannerLink
                 return false;
             }
 
-            byte[] hlpHostMessage = HostMessageHelper.GetHostMessageBytes(hostMessage);
+            byte[] hostMessageBytes = HostMessageHelper.GetHostMessageBytes(hostMessage);
 
-            if (hlpHostMessage == null || hlpHostMessage.Length == 0)
+            if (hostMessageBytes == null || hostMessageBytes.Length == 0)
             {
                 LogMessage("ReconnectMonitor.SendHostMessage() exception: HostMessage error");
                 return false;
@@ -363,7 +362,7 @@ namespace VirtualScannerLink
 
                         s.Connect(ep);
 
-                        s.Send(hlpHostMessage);
+                        s.Send(hostMessageBytes);
 
                         LogMessage("ReconnectMonitor.SendHostMessage() 2 to " + ip.ToString() + " OK");
 
@@ -457,7 +456,7 @@ namespace VirtualScannerLink
                 m_Timer.Enabled = false;
 
                 LogMessage("");
-                SearchDevices(); // step 1
+                SearchDevices();
 
                 NetDeviceInfo findObj = new NetDeviceInfo();
                 if (LastConnectScannerFound(ref findObj))
@@ -480,7 +479,7 @@ namespace VirtualScannerLink
             {
                 // due to the ReLinkTime is dynamic. After a Stop() during the pass the timer stays
                 // stopped.
-                m_ActionInterval = GetAutoReLinkTimerSeconds(m_AutoReLinkTime);
+                m_ActionInterval = GetAutoReLinkTimerMilliseconds(m_AutoReLinkTime);
                 Timer timer = m_Timer;
                 if (timer != null && !m_BackgroundWorker.CancellationPending)
                 {
