@@ -9,7 +9,7 @@ namespace MySystem
         /// <summary>
         /// When the executable was built: the time its file was written.
         /// </summary>
-        public static DateTime GetBuildDateTime1()
+        public static DateTime GetBuildDateTime()
         {
             return File.GetLastWriteTime(Assembly.GetExecutingAssembly().Location);
         }

@@ -343,7 +343,7 @@ namespace VirtualScannerLink
                     this.labelWarnning.Text += Environment.NewLine + MyMessage.ReadCaption(xmldoc, "W003", "Copyright © Example Imaging S.A. All rights reserved.");
                 }
                 // Format is "<name>,  <assembly version>,  yyyy/MM/dd HH:mm".
-                labelVersion.Text = MyMessage.ReadCaption(xmldoc, "C001", "Virtual Scanner Link") + ",  " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString() + ",  " + MySystem.MyApp.GetBuildDateTime1().ToString("yyyy/MM/dd HH:mm");
+                labelVersion.Text = MyMessage.ReadCaption(xmldoc, "C001", "Virtual Scanner Link") + ",  " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString() + ",  " + MySystem.MyApp.GetBuildDateTime().ToString("yyyy/MM/dd HH:mm");
                 
             }
         }
