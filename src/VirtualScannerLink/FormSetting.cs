@@ -82,7 +82,7 @@ namespace VirtualScannerLink
         private System.Windows.Forms.CheckBox checkBoxAllowSwitchScanner;
         private System.Windows.Forms.Label label3;
         public bool m_AutoReLink = true;
-        public int m_ReLinkTimePeriod = 60;
+        public int m_ReLinkTimePeriod = DEFAULT_RELINK_TIMEPERIOD;
         private System.ComponentModel.IContainer components;
         public bool m_AllowSwitchScanner = true;
         public string m_Name = "";

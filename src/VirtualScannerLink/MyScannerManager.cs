@@ -145,7 +145,7 @@ namespace VirtualScannerLink
 
             // The first GUID is the Windows image device class. The scanner's STI key is appended
             // after a backslash.
-            string deviceStr = @"/StiDevice:{6BDD1FC6-810F-11D0-BEC7-08002BE2092F}\" + scannerStiKey;
+            string deviceStr = @"/StiDevice:" + MyScannerUtilEx.StiDeviceKey + @"\" + scannerStiKey;
             string eventStr = @"/StiEvent:" + buttonGuid;
 
             // The app path is checked again here because the file may have been removed after
