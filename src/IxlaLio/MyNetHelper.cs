@@ -229,7 +229,7 @@ namespace IxlaLio {
                 System.Net.Sockets.AddressFamily sAF = ipAddr.AddressFamily;
                 if (sAF == System.Net.Sockets.AddressFamily.InterNetwork ||
                     sAF == System.Net.Sockets.AddressFamily.InterNetworkV6) {
-                    ret = true; ;
+                    ret = true;
                 }
             }
 
@@ -302,7 +302,7 @@ namespace IxlaLio {
                 }
             }
             catch {
-                ret = false; ip = ""; ret = false;
+                ret = false; ip = "";
 
             }
             return ret;
@@ -491,7 +491,7 @@ namespace IxlaLio {
                 
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 using (StreamReader streamReader = new StreamReader(response.GetResponseStream())) {
-                    string responseFromServer = streamReader.ReadToEnd();
+                    streamReader.ReadToEnd();
                 }
                 //Returns: Enum. "OK" if OK, error otherwise
                 return response.StatusCode == HttpStatusCode.OK;                

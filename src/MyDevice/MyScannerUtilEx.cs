@@ -163,8 +163,7 @@ namespace MyDevice{
                 regkey = Registry.LocalMachine.OpenSubKey(keyStrUsb,
                 RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ExecuteKey);
             }
-            catch(Exception exc){
-              string str =  exc.Message;
+            catch{
             }
             if (regkey == null)
             {
@@ -175,8 +174,7 @@ namespace MyDevice{
             try {
                 arylst = regkey.GetSubKeyNames();
             }
-            catch(Exception exc){
-                string str = exc.Message;
+            catch{
             }
             regkey.Close();
             if (arylst == null) {
@@ -256,9 +254,8 @@ namespace MyDevice{
                 regkey = Registry.LocalMachine.OpenSubKey(keyStrUsb,
                 RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ExecuteKey);
             }
-            catch (Exception exc)
+            catch
             {
-                string str = exc.Message;
             }
             if (regkey == null)
             {
@@ -290,9 +287,8 @@ namespace MyDevice{
                 regkeyBase = Registry.LocalMachine.OpenSubKey(StiDeviceRegistry,
                 RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ExecuteKey);
             }
-            catch (Exception exc)
+            catch
             {
-                string str = exc.Message;
                 return retKey;
             }
             if (regkeyBase == null)
@@ -305,9 +301,8 @@ namespace MyDevice{
             {
                 sub_keys = regkeyBase.GetSubKeyNames();
             }
-            catch (Exception exc)
+            catch
             {
-                string str = exc.Message;
                 return retKey;
             }
             finally
