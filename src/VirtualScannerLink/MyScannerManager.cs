@@ -117,7 +117,7 @@ namespace VirtualScannerLink
             return "";
         }
 
-        ///<summary>6. Internally Invoked methods</summary>
+        ///<summary>Internally Invoked methods</summary>
         public string GetButtonGuid(UInt16 funcNum)
         {
             if ((funcNum >= 1) && (funcNum <= 9))
