@@ -22,28 +22,28 @@ namespace VirtualScannerLink
 
             // Only the first 128 bytes are decoded as ASCII, so trailing zero bytes stay in the
             // string.
-            string strIPv6MACAddress = System.Text.Encoding.ASCII.GetString(callbackInfo.bData, 0, 128);
+            string strData = System.Text.Encoding.ASCII.GetString(callbackInfo.bData, 0, 128);
             //abcd:cdef:iauyegagyyiao:auyegfugkjhl:abcd:cdef:3334:3345|Device_Answer1$abcd:cdef:iauyegagyyiao:auyegfugkjhl:abcd:cdef:3334:3345|Device_Answer3&00:19:81:a3:63:8f$11
-            if (!string.IsNullOrEmpty(strIPv6MACAddress))
+            if (!string.IsNullOrEmpty(strData))
             {
-                string[] keyValues = strIPv6MACAddress.Split("&".ToCharArray());
-                foreach (string tmp in keyValues)
+                string[] keyValues = strData.Split("&".ToCharArray());
+                foreach (string keyValue in keyValues)
                 {
-                    string[] tmp2 = tmp.Split("=".ToCharArray());
-                    if (tmp2.Length == 2)
+                    string[] pair = keyValue.Split("=".ToCharArray());
+                    if (pair.Length == 2)
                     {
                         // Pairs are split on "&" and "=". The first value for a key wins, and keys
                         // match case-sensitively here.
-                        if(!dictMessage.ContainsKey(tmp2[0]))
+                        if(!dictMessage.ContainsKey(pair[0]))
                         {
-                            dictMessage.Add(tmp2[0], tmp2[1]);//key, value
+                            dictMessage.Add(pair[0], pair[1]);//key, value
                         }
-                        else if((string.Compare(tmp2[0], "ip", true)==0 && string.IsNullOrEmpty(dictMessage["ip"]))
-                            || (string.Compare(tmp2[0], "model", true)==0 && string.IsNullOrEmpty(dictMessage["model"]))
-                            || (string.Compare(tmp2[0], "sn", true)==0 && string.IsNullOrEmpty(dictMessage["sn"]))
+                        else if((string.Compare(pair[0], "ip", true)==0 && string.IsNullOrEmpty(dictMessage["ip"]))
+                            || (string.Compare(pair[0], "model", true)==0 && string.IsNullOrEmpty(dictMessage["model"]))
+                            || (string.Compare(pair[0], "sn", true)==0 && string.IsNullOrEmpty(dictMessage["sn"]))
                             )
                         {
-                            dictMessage[tmp2[0]] = tmp2[1];
+                            dictMessage[pair[0]] = pair[1];
                         }
                     }
                 }
@@ -63,27 +63,27 @@ namespace VirtualScannerLink
                 return "";
             }
 
-            string strIPv6MACAddress = System.Text.Encoding.ASCII.GetString(byteAry);
-            if (string.IsNullOrEmpty(strIPv6MACAddress))
+            string strData = System.Text.Encoding.ASCII.GetString(byteAry);
+            if (string.IsNullOrEmpty(strData))
             {
                 return "";
             }
 
-            string[] keyValues = strIPv6MACAddress.Split("&".ToCharArray());
+            string[] keyValues = strData.Split("&".ToCharArray());
 
             key = key.ToLower().Trim();
-            string tmp2 = "";
-            foreach (string tmp in keyValues)
+            string value = "";
+            foreach (string keyValue in keyValues)
             {
-                if (tmp.Trim().ToLower().StartsWith(key+"="))
+                if (keyValue.Trim().ToLower().StartsWith(key+"="))
                 {
-                    string[] str = tmp.Split("=".ToCharArray());
-                    tmp2 = (str.Length == 2)? str[1].Trim() : "";
+                    string[] pair = keyValue.Split("=".ToCharArray());
+                    value = (pair.Length == 2)? pair[1].Trim() : "";
                     break;
                 }
             }
 
-            return tmp2;
+            return value;
         }
 
         /// <summary>
